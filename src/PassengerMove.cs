@@ -70,6 +70,7 @@ public class PassengerMove : MonoBehaviour
         if (curWaypoint < wayPoints.Length) 
         {
             target = wayPoints[curWaypoint].position;
+            transform.LookAt(target);
             moveDirection = target - transform.position;
             velocity = GetComponent<Rigidbody>().velocity;
 
@@ -96,9 +97,6 @@ public class PassengerMove : MonoBehaviour
         }
 
         GetComponent<Rigidbody>().velocity = velocity;
-        // In the seated frame target stays zero, so the passenger briefly looks toward the world
-        // origin.
-        transform.LookAt(target);
     }
 
     void Sit()
