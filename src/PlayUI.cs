@@ -232,7 +232,7 @@ public class PlayUI : MonoBehaviour
     /// </summary>
     public void ChangeGear(int g)
     {
-        Bus1.GetComponent<RCC_CarControllerV3>().semiAutomaticGear = true;
+        (getWhichBus == 2 ? Bus2 : Bus1).GetComponent<RCC_CarControllerV3>().semiAutomaticGear = true;
         if (g == 0)
         {
             driveButton.image.sprite = driveGlow;

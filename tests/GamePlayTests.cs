@@ -62,6 +62,7 @@ public class GamePlayTests
         var car = Get<RCC_CarControllerV3>("Bus" + bus);
         Assert.Equal(-1, car.currentGear);
         Assert.False(car.NGear);
+        Assert.True(car.semiAutomaticGear);
         Assert.Equal("DriveSimple", Get<Image>("Drive").sprite.name);
         Assert.Equal("ReverseGlow", Get<Image>("Reverse").sprite.name);
 
