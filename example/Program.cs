@@ -55,7 +55,7 @@ public static class Game
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         var command = words.FirstOrDefault() ?? "";
         var name = words.Skip(1).FirstOrDefault();
-        var target = Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+        var target = GameObject.Find(name);
         if (new[] { "click", "hold", "release", "move" }.Contains(command) && target == null)
         {
             Console.WriteLine(name == null ? "Unknown command: " + line : "Nothing named " + name + " is on show.");
