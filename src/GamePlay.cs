@@ -54,8 +54,7 @@ public class GamePlay : MonoBehaviour
         {
             parkingImage.gameObject.SetActive(true);
 
-            // The fill only ends at exactly 1 if the 0.01 steps land on it; a float sum that runs
-            // past 1 without equalling it never triggers the pickup.
+            // Image keeps fillAmount within 0..1, so the 0.01 steps always end at exactly 1.
             if (parkingImage.fillAmount == 1)
             {
                 PickPassengers();
