@@ -38,7 +38,7 @@ public class GamePlay : MonoBehaviour
     {
         // PlayUI.getWhichLevel is 1-based, so level 1 reads levels[0]; each level needs a child
         // named "Passengers" or Find returns null and this throws.
-        passengersObject = playUI.levels[(PlayUI.getWhichLevel) - 1].transform.Find("Passengers").gameObject;
+        passengersObject = playUI.levels[PlayUI.getWhichLevel - 1].transform.Find("Passengers").gameObject;
         passengersCount = passengersObject.transform.childCount;
         Debug.Log(passengersCount);
         passengers = new GameObject[passengersCount];
@@ -151,7 +151,7 @@ public class GamePlay : MonoBehaviour
     {
         doors.GetComponent<Animator>().SetBool("DoorOpen", false);
         GetComponent<Rigidbody>().isKinematic = false;
-        playUI.levels[(PlayUI.getWhichLevel) - 1].transform.Find("DropPoint").gameObject.SetActive(true);
+        playUI.levels[PlayUI.getWhichLevel - 1].transform.Find("DropPoint").gameObject.SetActive(true);
     }
 
 

@@ -29,7 +29,7 @@ public class PassengerMove : MonoBehaviour
         if (gameObject.name == "Male1")
         {
             // getWhichBus is 1-based, so bus 1 reads buses[0].
-            wayPointsObject = buses[(PlayUI.getWhichBus) - 1].transform.Find("WayPoints1").gameObject;
+            wayPointsObject = buses[PlayUI.getWhichBus - 1].transform.Find("WayPoints1").gameObject;
             numberOfWaypoints1 = wayPointsObject.transform.childCount;
             wayPoints = new Transform[numberOfWaypoints1];
             Debug.Log(numberOfWaypoints1);
@@ -40,7 +40,7 @@ public class PassengerMove : MonoBehaviour
         }
         else if (gameObject.name == "Male2")
         {
-            wayPointsObject = buses[(PlayUI.getWhichBus) - 1].transform.Find("WayPoints2").gameObject;
+            wayPointsObject = buses[PlayUI.getWhichBus - 1].transform.Find("WayPoints2").gameObject;
             numberOfWaypoints2 = wayPointsObject.transform.childCount;
             wayPoints = new Transform[numberOfWaypoints2];
             for (int i = 0; i < numberOfWaypoints2; i++)
@@ -50,7 +50,7 @@ public class PassengerMove : MonoBehaviour
         }
         else if (gameObject.name == "Female1")
         {
-            wayPointsObject = buses[(PlayUI.getWhichBus) - 1].transform.Find("WayPoints3").gameObject;
+            wayPointsObject = buses[PlayUI.getWhichBus - 1].transform.Find("WayPoints3").gameObject;
             numberOfWaypoints3 = wayPointsObject.transform.childCount;
             wayPoints = new Transform[numberOfWaypoints3];
             Debug.Log(numberOfWaypoints3);
