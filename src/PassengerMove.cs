@@ -35,7 +35,7 @@ public class PassengerMove : MonoBehaviour
             Debug.Log(numberOfWaypoints1);
             for (int i = 0; i < numberOfWaypoints1; i++)
             {
-                wayPoints[i] = wayPointsObject.transform.GetChild(i).transform;
+                wayPoints[i] = wayPointsObject.transform.GetChild(i);
             }
         }
         else if (gameObject.name == "Male2")
@@ -45,7 +45,7 @@ public class PassengerMove : MonoBehaviour
             wayPoints = new Transform[numberOfWaypoints2];
             for (int i = 0; i < numberOfWaypoints2; i++)
             {
-                wayPoints[i] = wayPointsObject.transform.GetChild(i).transform;
+                wayPoints[i] = wayPointsObject.transform.GetChild(i);
             }
         }
         else if (gameObject.name == "Female1")
@@ -56,7 +56,7 @@ public class PassengerMove : MonoBehaviour
             Debug.Log(numberOfWaypoints3);
             for (int i = 0; i < numberOfWaypoints3; i++)
             {
-                wayPoints[i] = wayPointsObject.transform.GetChild(i).transform;
+                wayPoints[i] = wayPointsObject.transform.GetChild(i);
             }
         }
     }
@@ -104,9 +104,9 @@ public class PassengerMove : MonoBehaviour
         GetComponent<Animator>().SetBool("Sit", true);
         // Seats on the last waypoint and takes its parent, so the passenger then moves with the
         // bus.
-        transform.position = wayPoints[curWaypoint - 1].transform.position;
-        transform.rotation = wayPoints[curWaypoint - 1].transform.rotation;
-        transform.parent = wayPoints[curWaypoint - 1].transform.parent;
+        transform.position = wayPoints[curWaypoint - 1].position;
+        transform.rotation = wayPoints[curWaypoint - 1].rotation;
+        transform.parent = wayPoints[curWaypoint - 1].parent;
         GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
 
         // The passenger that fills the last seat hands control back to the bus.

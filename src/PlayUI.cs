@@ -119,8 +119,8 @@ public class PlayUI : MonoBehaviour
         {
             Bus1.SetActive(true);
             // The first child of each level object gives the spawn position and rotation.
-            Bus1.transform.position = levels[getWhichLevel - 1].transform.GetChild(0).transform.position;
-            Bus1.transform.rotation = levels[getWhichLevel - 1].transform.GetChild(0).transform.rotation;
+            Bus1.transform.position = levels[getWhichLevel - 1].transform.GetChild(0).position;
+            Bus1.transform.rotation = levels[getWhichLevel - 1].transform.GetChild(0).rotation;
             // The bus starts in neutral until Drive or Reverse is pressed.
             Bus1.GetComponent<RCC_CarControllerV3>().NGear = true;
             rainSprite = bus1RainSprite.GetComponent<SpriteRenderer>();
@@ -128,8 +128,8 @@ public class PlayUI : MonoBehaviour
         else if (getWhichBus == 2)
         {
             Bus2.SetActive(true);
-            Bus2.transform.position = levels[getWhichLevel - 1].transform.GetChild(0).transform.position;
-            Bus2.transform.rotation = levels[getWhichLevel - 1].transform.GetChild(0).transform.rotation;
+            Bus2.transform.position = levels[getWhichLevel - 1].transform.GetChild(0).position;
+            Bus2.transform.rotation = levels[getWhichLevel - 1].transform.GetChild(0).rotation;
             Bus2.GetComponent<RCC_CarControllerV3>().NGear = true;
             rainSprite = bus2RainSprite.GetComponent<SpriteRenderer>();
         }
