@@ -227,72 +227,72 @@ public class MainMenu : MonoBehaviour
     {
         if (PlayerPrefs.GetString("LevelTwoUnL").Equals("T"))
         {
-            LevelButton[0].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[0].enabled = true;
             LevelButton[0].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelThreeUnL").Equals("T"))
         {
-            LevelButton[1].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[1].enabled = true;
             LevelButton[1].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelFourUnL").Equals("T"))
         {
-            LevelButton[2].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[2].enabled = true;
             LevelButton[2].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelFiveUnL").Equals("T"))
         {
-            LevelButton[3].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[3].enabled = true;
             LevelButton[3].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelSixUnL").Equals("T"))
         {
-            LevelButton[4].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[4].enabled = true;
             LevelButton[4].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelSevenUnL").Equals("T"))
         {
-            LevelButton[5].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[5].enabled = true;
             LevelButton[5].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelEightUnL").Equals("T"))
         {
-            LevelButton[6].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[6].enabled = true;
             LevelButton[6].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelNineUnL").Equals("T"))
         {
-            LevelButton[7].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[7].enabled = true;
             LevelButton[7].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelTenUnL").Equals("T"))
         {
-            LevelButton[8].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[8].enabled = true;
             LevelButton[8].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelElevenUnL").Equals("T"))
         {
-            LevelButton[9].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[9].enabled = true;
             LevelButton[9].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelTwelveUnL").Equals("T"))
         {
-            LevelButton[10].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[10].enabled = true;
             LevelButton[10].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelThirteenUnL").Equals("T"))
         {
-            LevelButton[11].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[11].enabled = true;
             LevelButton[11].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelFourteenUnL").Equals("T"))
         {
-            LevelButton[12].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[12].enabled = true;
             LevelButton[12].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
         if (PlayerPrefs.GetString("LevelFifteenUnL").Equals("T"))
         {
-            LevelButton[13].gameObject.GetComponent<Button>().enabled = true;
+            LevelButton[13].enabled = true;
             LevelButton[13].gameObject.GetComponent<Image>().sprite = UnlockBg;
         }
     }
