@@ -199,9 +199,9 @@ public class MainMenu : MonoBehaviour
     /// The stored level is what UnlockLevels reads on completion to choose the next level to
     /// unlock.
     /// </summary>
-    public void OnLevelClick(int l)
+    public void OnLevelClick(int level)
     {
-        PlayerPrefs.SetInt("Level", l);
+        PlayerPrefs.SetInt("Level", level);
         StartCoroutine("Loading");
 
     }

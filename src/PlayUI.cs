@@ -139,20 +139,20 @@ public class PlayUI : MonoBehaviour
     /// Levels cycle grass, desert, snow, then grass with rain and a dimmed light, e.g. level 6 is
     /// desert and level 12 is rain.
     /// </summary>
-    private void SetWeather(int i)
+    private void SetWeather(int level)
     {
-        if (i == 1 || i == 5 || i == 9 || i == 13)
+        if (level == 1 || level == 5 || level == 9 || level == 13)
         {
-            SplatPrototype[] textureSplats1 = new SplatPrototype[GrassTextures.Length];
+            SplatPrototype[] textureSplats = new SplatPrototype[GrassTextures.Length];
             for (int j = 0; j < GrassTextures.Length; j++)
             {
-                textureSplats1[j] = new SplatPrototype();
-                textureSplats1[j].texture = GrassTextures[j];
+                textureSplats[j] = new SplatPrototype();
+                textureSplats[j].texture = GrassTextures[j];
             }
-            trn.terrainData.splatPrototypes = textureSplats1;
+            trn.terrainData.splatPrototypes = textureSplats;
             RenderSettings.skybox = GrassSky;
         }
-        if (i == 2 || i == 6 || i == 10 || i == 14)
+        if (level == 2 || level == 6 || level == 10 || level == 14)
         {
             SplatPrototype[] textureSplats = new SplatPrototype[DesertTextures.Length];
             for (int j = 0; j < DesertTextures.Length; j++)
@@ -164,20 +164,20 @@ public class PlayUI : MonoBehaviour
             RenderSettings.skybox = DesertSky;
 
         }
-        else if (i == 3 || i == 7 || i == 11 || i == 15)
+        else if (level == 3 || level == 7 || level == 11 || level == 15)
         {
-            SplatPrototype[] textureSplats2 = new SplatPrototype[SnowTextures.Length];
+            SplatPrototype[] textureSplats = new SplatPrototype[SnowTextures.Length];
             for (int j = 0; j < SnowTextures.Length; j++)
             {
-                textureSplats2[j] = new SplatPrototype();
-                textureSplats2[j].texture = SnowTextures[j];
+                textureSplats[j] = new SplatPrototype();
+                textureSplats[j].texture = SnowTextures[j];
             }
-            trn.terrainData.splatPrototypes = textureSplats2;
+            trn.terrainData.splatPrototypes = textureSplats;
             RenderSettings.skybox = SnowSky;
             snow1.SetActive(true);
             snow2.SetActive(true);
         }
-        else if (i == 4 || i == 8 || i == 12)
+        else if (level == 4 || level == 8 || level == 12)
         {
             SplatPrototype[] textureSplats = new SplatPrototype[GrassTextures.Length];
             for (int j = 0; j < GrassTextures.Length; j++)
